@@ -25,6 +25,11 @@ while ((line = Console.ReadLine()) != null)
         {
             SceneManager.LoadScene(int.Parse(words[1]));
         }
+        else if (words[0] == "tilt")
+        {
+            float[] tilt = words[1].Split(' ').Select(float.Parse).ToArray();
+            Input.acceleration = new Vector3(tilt[0], tilt[1], tilt[2]);
+        }
         else
         {
             Send(words[0], words.Length > 1 ? words[1] : null);
@@ -78,18 +83,19 @@ static object Convert(string value, Type type)
 static void Show()
 {
     int index = SceneManager.GetActiveScene().buildIndex;
-    string scene = index == 1 ? "shop" : index == 0 ? "main menu, not in this code"
+    string scene = index == 1 ? "shop" : index == 3 ? "race" : index == 0 ? "main menu, not in this code"
         : index == 2 ? "level selection, not in this code" : "not in this code";
     var shown = GameObject.all.Where(o => o.transform.parent == null && o.activeSelf).Select(Describe);
     Console.WriteLine("[scene " + index + " (" + scene + "), time x" + Time.timeScale + "] " + string.Join(" ", shown));
 }
 
-// An active object with its text or sprite, then its active children in brackets.
+// An active object with its text or sprite and its turn about z, then its active children in brackets.
 static string Describe(GameObject o)
 {
     string[] children = Enumerable.Range(0, o.transform.childCount).Select(i => o.transform.GetChild(i).gameObject)
         .Where(child => child.activeSelf).Select(Describe).ToArray();
     return o.name + (o.GetComponent<Text>() is Text text ? "=\"" + text.text + "\"" : "")
         + (o.GetComponent<Image>() is Image image ? ":" + image.sprite?.name : "")
+        + (o.transform.eulerAngles.z != 0 ? "@" + o.transform.eulerAngles.z.ToString("0.#", CultureInfo.InvariantCulture) + "deg" : "")
         + (children.Length > 0 ? "(" + string.Join(" ", children) + ")" : "");
 }

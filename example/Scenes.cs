@@ -2,6 +2,7 @@
 // ad callbacks pointed at their handlers; and the player's frame. Scenes 0 and 2 are not in this code.
 using System.Linq;
 using Heyzap;
+using RGSK;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -25,7 +26,7 @@ public static class Scenes
     static MonoBehaviour FinishLoad()
     {
         int index = SceneManager.FinishLoad();
-        MonoBehaviour main = index == 1 ? Shop() : null;
+        MonoBehaviour main = index == 1 ? Shop() : index == 3 ? Race() : null;
         if (index >= 0)
         {
             Send("Awake");
@@ -89,5 +90,52 @@ public static class Scenes
         MoPubAds.onRewardedVideoComplete = shop.OnRewardedVideoComplete;
         HZIncentivizedAd.onCompleted = shop.VideoCompleted;
         return shop;
+    }
+
+    /// <summary>Scene 3, the race, with its HUD.</summary>
+    public static TruckUI Race()
+    {
+        TruckUI hud = Make("HUD").AddComponent<TruckUI>();
+        hud.Panels = new[] { "Panel0", "Controls", "PausePanel", "Panel3", "Panel4", "Panel5", "FailPanel" }
+            .Select(name => Make(name)).ToArray();
+        hud.Panels[2].SetActive(false);
+        hud.Panels[6].SetActive(false);
+        Make("ButtonControls", hud.Panels[1]);
+        hud.MySteer = Make("WheelControls", hud.Panels[1]);
+        hud.MySteer.AddComponent<SteeringWheel>();
+        Make("TiltControls", hud.Panels[1]);
+        hud.rightleft_btn = Sprites("RightLeft");
+        hud.steering_btn = Sprites("Steering");
+        hud.tilt_btn = Sprites("Tilt");
+        hud.rightleft_btn_Image = ModeButton("RightLeftMode", hud.Panels[2], hud.rightleft_btn);
+        hud.steering_btn_Image = ModeButton("SteeringMode", hud.Panels[2], hud.steering_btn);
+        hud.tilt_btn_Image = ModeButton("TiltMode", hud.Panels[2], hud.tilt_btn);
+        hud.BtnPanels = Make("DriveButtons");
+        hud.Brakes = new[] { Make("Brake", hud.BtnPanels), Make("TiltBrake", hud.BtnPanels) };
+        hud.ControllersPanels = Many("Controller", 5);
+        hud.RateUsPanel = Make("RateUsPanel");
+        hud.RateUsPanel.SetActive(false);
+        GameObject truck = Make("Truck");
+        truck.tag = "Player";
+        truck.AddComponent<PlayerControl>();
+        Make("Engine", truck).AddComponent<AudioSource>();
+        hud.soundmanager = Make("SoundManager").AddComponent<SoundManager>();
+        hud.soundmanager.bgmAudio = hud.soundmanager.gameObject.AddComponent<AudioSource>();
+        hud.soundmanager.backgroundMusic = new[] { "RaceMusic", "WinMusic", "FailMusic" }
+            .Select(name => new AudioClip { name = name }).ToArray();
+        Make("LoadingBar").AddComponent<loadingBarAnimator>();
+        return hud;
+    }
+
+    static Sprite[] Sprites(string name)
+    {
+        return new[] { new Sprite { name = name + "Off" }, new Sprite { name = name + "On" } };
+    }
+
+    static Image ModeButton(string name, GameObject panel, Sprite[] sprites)
+    {
+        Image image = Make(name, panel).AddComponent<Image>();
+        image.sprite = sprites[0];
+        return image;
     }
 }

@@ -58,8 +58,7 @@ public class TruckUI : MonoBehaviour {
         
         L_Index = LevelSelection.Level_Index;
 
-        // 0 is buttons, 1 is steering wheel and 2 is tilt; this code never sets tiltflag, so the
-        // tilt branch in Update does not run.
+        // 0 is buttons, 1 is steering wheel and 2 is tilt.
         Steeringoption = PlayerPrefs.GetInt("steeringoption");
         SteeringOptions(Steeringoption);
         ShowControllers_Btn(Steeringoption);
@@ -109,11 +108,12 @@ public class TruckUI : MonoBehaviour {
             steer = MySteer.GetComponent<SteeringWheel>().GetClampedValue();
         }
 
-        // While levelfail stays true the fail panel, music restart and engine mute repeat every
-        // frame.
+        // The fail panel, fail music and engine mute run once per fail: levelfail is cleared
+        // once they have run.
         if (levelfail)
         {
             FailRacePanel();
+            levelfail = false;
         }           
     }
 
@@ -181,9 +181,9 @@ public class TruckUI : MonoBehaviour {
         {
             Scene CurScene = SceneManager.GetActiveScene();
             
-            // Loads scene index 3 regardless of the current scene; levelfail is static and would
-            // otherwise fail the new race at once.
-            SceneManager.LoadScene(3);
+            // Reloads the current scene; levelfail is static and would otherwise fail the new race
+            // at once.
+            SceneManager.LoadScene(CurScene.buildIndex);
 
             levelfail = false;
             Time.timeScale = 1;
@@ -415,6 +415,9 @@ public class TruckUI : MonoBehaviour {
         left = 0;
         right = 0;
         steer = 0;
+        // Update reads the wheel only in wheel mode and the device's tilt only in tilt mode.
+        Steerflag = name == "steering";
+        tiltflag = name == "tilt";
         if (name == "rightleft")
         {
             Panels[1].transform.GetChild(0).gameObject.SetActive(true);

@@ -10,6 +10,11 @@ namespace UnityEngine
     public class Object
     {
         public string name;
+
+        public override string ToString()
+        {
+            return name;
+        }
     }
 
     public class SerializeField : Attribute { }

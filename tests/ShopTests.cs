@@ -29,7 +29,7 @@ public class ShopTests
     }
 
     // What the code under test prints, such as the ads it shows.
-    static string Printed(Action action)
+    internal static string Printed(Action action)
     {
         TextWriter console = System.Console.Out;
         StringWriter output = new StringWriter();
