@@ -199,13 +199,14 @@ public class TruckSelection : MonoBehaviour {
     }
 
     /// <summary>
-    /// Price and cash are read back from the on-screen text, so getPrice must have run for this
-    /// truck first; e.g. cash 5000, price 3000 saves 2000. Non-numeric text makes int.Parse throw.
+    /// Price is read back from the on-screen text, so getPrice must have run for this truck first;
+    /// cash is the saved "Cash", which a reward may have raised since the label was last set;
+    /// e.g. cash 5000, price 3000 saves 2000. Non-numeric price text makes int.Parse throw.
     /// </summary>
     bool BuyTruck(int index)
     {
         int p = int.Parse(txt_price.text);
-        int c = int.Parse(txt_cash.text);
+        int c = PlayerPrefs.GetInt("Cash");
         int deduct = c - p;
         
         if (deduct >= 0)

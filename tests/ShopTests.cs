@@ -180,11 +180,16 @@ public class ShopTests
     public void WatchVideoFetchesThenShowsAndPays()
     {
         TruckSelection shop = Open();
+        shop.btnEvents("Truck2");
 
         shop.WatchVideo();
         Assert.Equal(0, PlayerPrefs.GetInt("Cash"));
         shop.WatchVideo();
         Assert.Equal(3000, PlayerPrefs.GetInt("Cash"));
+
+        // Buy pays from the saved cash, though the label still shows the cash before the video.
+        shop.btnEvents("Buy");
+        Assert.Equal((0, 1), (PlayerPrefs.GetInt("Cash"), PlayerPrefs.GetInt("unlock1")));
     }
 
     [Fact]
