@@ -73,15 +73,6 @@ public class TruckUI : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        if (flag == true)
-        {
-            flag = true;
-        }
-        else
-        {
-            flag = false;
-        }
-
         if (tiltflag)
         {
             if(Input.acceleration.x > 0)
@@ -94,12 +85,6 @@ public class TruckUI : MonoBehaviour {
                 right = Input.acceleration.z;
             }   
         }
-
-        if (Steeringoption==1)
-        {
-        }
-
-
 
         if (Steerflag)
         {
@@ -119,16 +104,12 @@ public class TruckUI : MonoBehaviour {
 
     public void SteeringOptions(int index)
     {
-        string val = string.Empty;
         if (index == 0) {
-            val = "rightleft";
-            SetSteeringoption(val);
+            SetSteeringoption("rightleft");
         } else if(index == 1){
-            val = "steering";
-            SetSteeringoption(val);
+            SetSteeringoption("steering");
         }else if(index == 2){
-            val = "tilt";
-            SetSteeringoption(val);
+            SetSteeringoption("tilt");
         }
 
     }
@@ -193,7 +174,7 @@ public class TruckUI : MonoBehaviour {
         {
             LevelSelection.LevelFlag = true;
             Time.timeScale = 1;
-            UnityEngine.SceneManagement.SceneManager.LoadScene(2);
+            SceneManager.LoadScene(2);
         }
         else if(name == "rightleft")
         {
@@ -368,14 +349,13 @@ public class TruckUI : MonoBehaviour {
 
     public void FailRaceMusic()
     {
-        soundmanager.GetComponent<SoundManager>().bgmAudio.clip = soundmanager.GetComponent<SoundManager>().backgroundMusic[2];
-        soundmanager.GetComponent<SoundManager>().bgmAudio.Play();
+        soundmanager.bgmAudio.clip = soundmanager.backgroundMusic[2];
+        soundmanager.bgmAudio.Play();
     }
     //Hide controllers on pause
     public void HideControllers()
     {
-        int val = ControllersPanels.Length;
-        for (int i = 0; i < val; i++)
+        for (int i = 0; i < ControllersPanels.Length; i++)
         {
             ControllersPanels[i].SetActive(false);
         }
@@ -384,8 +364,7 @@ public class TruckUI : MonoBehaviour {
     //show controllets after on continue or reset
     public void ShowControllers()
     {
-        int val = ControllersPanels.Length;
-        for (int i = 0; i < val; i++)
+        for (int i = 0; i < ControllersPanels.Length; i++)
         {
             // Controller panel 4 stays hidden in tilt mode, which is detected by Brakes[1] being
             // active.
@@ -472,11 +451,9 @@ public class TruckUI : MonoBehaviour {
     /// </summary>
     public void Controllers_Btn(int num)
     {
-        int val;
         if (num == 0)
         {
-            val = PlayerPrefs.GetInt("LeftRight_Btn");
-            if (val == 0)
+            if (PlayerPrefs.GetInt("LeftRight_Btn") == 0)
             {
                 rightleft_btn_Image.sprite = rightleft_btn[1];
                 PlayerPrefs.SetInt("LeftRight_Btn", 1);
@@ -494,8 +471,7 @@ public class TruckUI : MonoBehaviour {
         }
         else if (num == 1)
         {
-            val = PlayerPrefs.GetInt("Steering_Btn");
-            if (val == 0)
+            if (PlayerPrefs.GetInt("Steering_Btn") == 0)
             {
                 steering_btn_Image.sprite = steering_btn[1];
                 PlayerPrefs.SetInt("Steering_Btn", 1);
@@ -514,8 +490,7 @@ public class TruckUI : MonoBehaviour {
         }
         else if (num == 2)
         {
-            val = PlayerPrefs.GetInt("Tilt_Btn");
-            if (val == 0)
+            if (PlayerPrefs.GetInt("Tilt_Btn") == 0)
             {
                 tilt_btn_Image.sprite = tilt_btn[1];
                 PlayerPrefs.SetInt("Tilt_Btn", 1);
