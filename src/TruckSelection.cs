@@ -35,7 +35,7 @@ public class TruckSelection : MonoBehaviour {
     public bool Isloaded;
     private void Awake()
     {
-        // Fixed at 4 slots; UnlockAllTruck and UnlockTruck also loop to 4, so trucks and
+        // Fixed at 4 slots; UnlockAllTruck and UnlockTruck loop over these, so trucks and
         // trucks_panel must not hold more than 4 entries or indexing goes out of range.
         index_array=new int[4];
         SetIndex = 0;
@@ -86,12 +86,12 @@ public class TruckSelection : MonoBehaviour {
     void activateTrucks(int val)
     {
         //activate specific cars
-        int t_legth = this.trucks.Length - 1;
+        int lastIndex = trucks.Length - 1;
 
-        Debug.Log("Trucks Counts "+t_legth);
+        Debug.Log("Trucks Counts "+lastIndex);
         
         // Only the truck at val stays active; any val outside the array hides all of them.
-        for (int i = t_legth; i > -1; i--)
+        for (int i = lastIndex; i > -1; i--)
         {
             if (i == val)
             {
@@ -105,7 +105,7 @@ public class TruckSelection : MonoBehaviour {
 
     }
 
-    void getPrice(int val)
+    void showPrice(int val)
     {
         txt_price.text = price[val] + "";
     }
@@ -133,10 +133,6 @@ public class TruckSelection : MonoBehaviour {
     void activateUnlockBuyBtn(int index)
     {
         Debug.Log("Activate unlock buy btn "+ index);
-        
-        for(int i = 0; i < index_array.Length; i++)
-        {
-        }
 
         if (index_array[index] == 1)
         {
@@ -166,7 +162,7 @@ public class TruckSelection : MonoBehaviour {
     void UnlockAllTruck()
     {
         
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < index_array.Length; i++)
         {
             index_array[i] = 1;
         }
@@ -178,7 +174,7 @@ public class TruckSelection : MonoBehaviour {
     /// </summary>
     void UnlockTruck(int index)
     {
-        for(int i = 0; i < 4; i++)
+        for(int i = 0; i < index_array.Length; i++)
         {
             if (i == 0)
             {
@@ -199,7 +195,7 @@ public class TruckSelection : MonoBehaviour {
     }
 
     /// <summary>
-    /// Price is read back from the on-screen text, so getPrice must have run for this truck first;
+    /// Price is read back from the on-screen text, so showPrice must have run for this truck first;
     /// cash is the saved "Cash", which a reward may have raised since the label was last set;
     /// e.g. cash 5000, price 3000 saves 2000. Non-numeric price text makes int.Parse throw.
     /// </summary>
@@ -207,13 +203,13 @@ public class TruckSelection : MonoBehaviour {
     {
         int p = int.Parse(txt_price.text);
         int c = PlayerPrefs.GetInt("Cash");
-        int deduct = c - p;
+        int cashLeft = c - p;
         
-        if (deduct >= 0)
+        if (cashLeft >= 0)
         {
             // Only cash is saved here; the caller must unlock the truck and save the unlock prefs
             // afterwards.
-            PlayerPrefs.SetInt("Cash", deduct);
+            PlayerPrefs.SetInt("Cash", cashLeft);
             return true;
         } else
         {
@@ -238,7 +234,7 @@ public class TruckSelection : MonoBehaviour {
             // Falls back to truck 0 in memory only; "select_truck" is not written on this path.
             if(index_array[0] == 1)
             {
-                this.SetIndex = 0;
+                SetIndex = 0;
 
                 lbl_owned.SetActive(true);
                 Select.SetActive(true);
@@ -278,11 +274,8 @@ public class TruckSelection : MonoBehaviour {
     
     public void Truck_Select(int index)
     {
-        bool x = false;
-
         if (index_array[index] == 1)
         {
-            x = true;
             SetSelectedTruck(index);
            
         }
@@ -368,7 +361,7 @@ public class TruckSelection : MonoBehaviour {
             index = 0;
             activateTrucks(0);
             activateSpecs(0);
-            getPrice(0);
+            showPrice(0);
             activateUnlockBuyBtn(0);
             Truck_Select(0);
         } else if (name == "Truck2")
@@ -376,7 +369,7 @@ public class TruckSelection : MonoBehaviour {
             index = 1;
             activateTrucks(1);
             activateSpecs(1);
-            getPrice(1);
+            showPrice(1);
             activateUnlockBuyBtn(1);
             Truck_Select(1);
         } else if (name == "Truck3")
@@ -384,7 +377,7 @@ public class TruckSelection : MonoBehaviour {
             index = 2;
             activateTrucks(2);
             activateSpecs(2);
-            getPrice(2);
+            showPrice(2);
             activateUnlockBuyBtn(2);
             Truck_Select(2);
         } else if (name == "Truck4")
@@ -392,7 +385,7 @@ public class TruckSelection : MonoBehaviour {
             index = 3;
             activateTrucks(3);
             activateSpecs(3);
-            getPrice(3);
+            showPrice(3);
             activateUnlockBuyBtn(3);
             Truck_Select(3);
         }else if(name == "FreeCash")
@@ -440,7 +433,7 @@ public class TruckSelection : MonoBehaviour {
             }
             activateTrucks(index);
             activateSpecs(index);
-            getPrice(index);
+            showPrice(index);
             activateUnlockBuyBtn(index);
         } else if (name == "Previous")
         {
@@ -451,7 +444,7 @@ public class TruckSelection : MonoBehaviour {
             }
             activateTrucks(index);
             activateSpecs(index);
-            getPrice(index);
+            showPrice(index);
             activateUnlockBuyBtn(index);
         }
 
